@@ -136,7 +136,7 @@ public partial class GUIAbout : MonoBehaviour {
         }
         else buyURL = "https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=YOUR_LICENSE_BUTTON_ID";
 
-        if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", buyURL); else Application.OpenURL(buyURL);
+        if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", buyURL); else Application.OpenURL(buyURL);
 
         if (useXC) StartCoroutine(DelayedVerification("4.95"));
     }
@@ -183,7 +183,7 @@ public partial class GUIAbout : MonoBehaviour {
         }
         else buyURL = "https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=YOUR_TOKENS_BUTTON_ID";
 
-        if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", buyURL); else Application.OpenURL(buyURL);
+        if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", buyURL); else Application.OpenURL(buyURL);
 
         if (useXC) StartCoroutine(DelayedVerification("0.99"));
     }
@@ -230,7 +230,7 @@ public partial class GUIAbout : MonoBehaviour {
         }
         else buyURL = "https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=YOUR_SUBSCRIPTION_BUTTON_ID";
 
-        if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", buyURL); else Application.OpenURL(buyURL);
+        if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", buyURL); else Application.OpenURL(buyURL);
 
         if (useXC) StartCoroutine(DelayedVerification("9.95"));
     }
@@ -656,7 +656,7 @@ public partial class GUIAbout : MonoBehaviour {
                           LanguageManager.GetText("AboutSendEmail") + " info@quabetix.com.", CustomText);
                 if (GUI.Button(new Rect(maxwidth / 2 + 120, maxheight / 2 + 180 - extrapos, 120, 60),
                                LanguageManager.GetText("Email"))) {
-                    if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", "mailto:info@quabetix.com?subject=Backgammon-" + theplatform); else Application.OpenURL("mailto:info@quabetix.com?subject=Backgammon-" + theplatform);
+                    if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", "mailto:info@quabetix.com?subject=Backgammon-" + theplatform); else Application.OpenURL("mailto:info@quabetix.com?subject=Backgammon-" + theplatform);
                 }
             }
 
@@ -666,7 +666,7 @@ public partial class GUIAbout : MonoBehaviour {
                               LanguageManager.GetText("AboutMoreGames") + " www.quabetix.com.", CustomText);
                     if (GUI.Button(new Rect(maxwidth / 2 + 120, maxheight / 2 + 250 - extrapos, 120, 60),
                                    LanguageManager.GetText("Website"))) {
-                        if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", "http://www.quabetix.com/"); else Application.OpenURL("http://www.quabetix.com/");
+                        if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", "http://www.quabetix.com/"); else Application.OpenURL("http://www.quabetix.com/");
                     }
                 }
             }
@@ -676,7 +676,7 @@ public partial class GUIAbout : MonoBehaviour {
                               LanguageManager.GetText("AboutSupport"), CustomText);
                     if (GUI.Button(new Rect(maxwidth / 2 + 120, maxheight / 2 + 320 - extrapos, 120, 60),
                                    LanguageManager.GetText("Support"))) {
-                        if (Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", "http://www.quabetix.com/Support/index.html"); else Application.OpenURL("http://www.quabetix.com/Support/index.html");
+                        if (Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", "http://www.quabetix.com/Support/index.html"); else Application.OpenURL("http://www.quabetix.com/Support/index.html");
                     }
                 }
             }
@@ -991,12 +991,12 @@ public partial class GUIAbout : MonoBehaviour {
 
                 if (Application.platform == RuntimePlatform.OSXPlayer ||
                      Application.platform == RuntimePlatform.OSXEditor) {
-                    macAddress = Boo.Lang.Builtins.shell("/sbin/ifconfig", "en0");
+                    macAddress = Shell.shell("/sbin/ifconfig", "en0");
                     macAddress = macAddress.Substring(macAddress.IndexOf("ether") + 6, 17);
                 }
 
                 if (Application.platform == RuntimePlatform.LinuxPlayer) {
-                    macAddress = Boo.Lang.Builtins.shell("ifconfig", "-a");
+                    macAddress = Shell.shell("ifconfig", "-a");
                     macAddress = macAddress.Substring(macAddress.IndexOf("\n") - 19, 17);
                 }
                 theResultString = macAddress;

@@ -3,7 +3,7 @@ using ArabicSupport;
 
 /// <summary>
 /// Rules screen drawn with IMGUI. Start builds all twelve texts once and measures their heights;
-/// OnGUI then only picks one by GUISettingss.defaultLanguage, so a language change takes effect on
+/// OnGUI then only picks the one named as the selected language, so a language change takes effect on
 /// the next frame without any rebuild.
 /// </summary>
 [System.Serializable]
@@ -44,7 +44,7 @@ public class GUIInstructions : MonoBehaviour
 	void Start ()
 	{
 		// Both arrays need exactly twelve slots, one per entry in languages.
-		// GUISettingss.defaultLanguage indexes them directly, so it must stay between 0 and 11.
+		// OnGUI indexes them by the selected language's place in languages.
 		translations = new string[12];
 textheight = new int[12];
 translations[0] = "Backgammon is a game for two players, played on a board consisting of twenty-four narrow triangles called points. The triangles alternate in color and are grouped into four quadrants of six triangles each. The quadrants are referred to as a player's home board and outer board, and the opponent's home board and outer board. The home and outer boards are separated from each other by a ridge down the center of the board called the bar.\n\nThe points are numbered for either player starting in that player's home board. The outermost point is the twenty-four point, which is also the opponent's one point. Each player has fifteen checkers of his own color. The initial arrangement of checkers is: two on each player's twenty-four point, five on each player's thirteen point, three on each player's eight point, and five on each player's six point.\n\nThe object of the game is move all your checkers into your own home board and then bear them off. The first player to bear off all of their checkers wins the game.\n\nTo start the game, each player throws a single die. This determines both the player to go first and the numbers to be played. If equal numbers come up, then both players roll again until they roll different numbers. The player throwing the higher number now moves his checkers according to the numbers showing on both dice. After the first roll, the players throw two dice and alternate turns.\n\nThe roll of the dice indicates how many points, or pips, the player is to move his checkers. The checkers are always moved forward, to a lower-numbered point. The following rules apply:\n\n1- A checker may be moved only to an open point, one that is not occupied by two or more opposing checkers.\n\n2- The numbers on the two dice constitute separate moves. For example, if a player rolls 5 and 3, he may move one checker five spaces to an open point and another checker three spaces to an open point, or he may move the one checker a total of eight spaces to an open point, but only if the intermediate point (either three or five spaces from the starting point) is also open.\n\n3- A player who rolls doubles plays the numbers shown on the dice twice. A roll of 6 and 6 means that the player has four sixes to use, and he may move any combination of checkers he feels appropriate to complete this requirement.\n\n4- A player must use both numbers of a roll if this is legally possible (or all four numbers of a double). When only one number can be played, the player must play that number. Or if either number can be played but not both, the player must play the larger one. When neither number can be used, the player loses his turn. In the case of doubles, when all four numbers cannot be played, the player must play as many numbers as he can.\n\nA point occupied by a single checker of either color is called a blot. If an opposing checker lands on a blot, the blot is hit and placed on the bar.\n\nAny time a player has one or more checkers on the bar, his first obligation is to enter those checker(s) into the opposing home board. A checker is entered by moving it to an open point corresponding to one of the numbers on the rolled dice.\n\nFor example, if a player rolls 4 and 6, he may enter a checker onto either the opponent's four point or six point, so long as the prospective point is not occupied by two or more of the opponent's checkers.\n\nIf neither of the points is open, the player loses his turn. If a player is able to enter some but not all of his checkers, he must enter as many as he can and then forfeit the remainder of his turn.\n\nAfter the last of a player's checkers has been entered, any unused numbers on the dice must be played, by moving either the checker that was entered or a different checker.\n\nOnce a player has moved all of his fifteen checkers into his home board, he may commence bearing off. A player bears off a checker by rolling a number that corresponds to the point on which the checker resides, and then removing that checker from the board. Thus, rolling a 6 permits the player to remove a checker from the six point.\n\nIf there is no checker on the point indicated by the roll, the player must make a legal move using a checker on a higher-numbered point. If there are no checkers on higher-numbered points, the player is permitted (and required) to remove a checker from the highest point on which one of his checkers resides. A player is under no obligation to bear off if he can make an otherwise legal move.\n\nA player must have all of his active checkers in his home board in order to bear off. If a checker is hit during the bear-off process, the player must bring that checker back to his home board before continuing to bear off. The first player to bear off all fifteen checkers wins the game.";
@@ -122,21 +122,22 @@ translations[0] = "Backgammon is a game for two players, played on a board consi
 		}
 		
 		// Picked every frame so that a language change in GUISettingss shows immediately.
-		instructions = translations[GUISettingss.defaultLanguage];
+		int lang = System.Array.IndexOf(languages, LanguageManager.langNames[GUISettingss.defaultLanguage]);
+		instructions = translations[lang];
 		GUI.skin = skinrest;
 
 		// A 1000x440 viewport centred on the virtual canvas. On a 1000x600 canvas its top-left
 		// corner is at (0, 80). The content is 950 wide, so only vertical scrolling happens, and
 		// the spare 50 leaves room for the scrollbar. The returned position has to be stored back,
 		// or the view would snap to the top every frame.
-		scrollViewVector = GUI.BeginScrollView(new Rect((maxwidth/2)-500, (maxheight/2)-220, 1000, 440), scrollViewVector, new Rect(0, 0, 950, textheight[GUISettingss.defaultLanguage]));
+		scrollViewVector = GUI.BeginScrollView(new Rect((maxwidth/2)-500, (maxheight/2)-220, 1000, 440), scrollViewVector, new Rect(0, 0, 950, textheight[lang]));
 		// CustomTextBox is one shared style object, so the alignment is set on both branches every
 		// frame. If it were set only for Arabic, the right alignment would stay on after switching
 		// to another language.
-		if(GUISettingss.defaultLanguage == 10) CustomTextBox.alignment = TextAnchor.UpperRight;
+		if(lang == 10) CustomTextBox.alignment = TextAnchor.UpperRight;
 		else CustomTextBox.alignment = TextAnchor.UpperLeft;
 		// Same rectangle as the scroll content, so the label fills exactly the measured height.
-		GUI.Label(new Rect(0, 0, 950, textheight[GUISettingss.defaultLanguage]), instructions, CustomTextBox);
+		GUI.Label(new Rect(0, 0, 950, textheight[lang]), instructions, CustomTextBox);
 		// Must pair with BeginScrollView in the same OnGUI call, or IMGUI's clip stack becomes
 		// unbalanced.
 		GUI.EndScrollView ();

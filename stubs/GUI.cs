@@ -33,8 +33,7 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public TextAnchor alignment;
-		public int charWidth = 8;
-		public int lineHeight = 18;
+		const int charWidth = 8, lineHeight = 18;
 
 		/// <summary>A plain estimate: the text's lines, each wrapped at width, of a fixed height.</summary>
 		public float CalcHeight(GUIContent content, float width)

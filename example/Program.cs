@@ -13,20 +13,21 @@ Print();
 
 for (string line; (line = Console.ReadLine()) != null;)
 {
-	string[] words = line.Trim().Split(' ', 2);
-	string rest = words.Length > 1 ? words[1] : "";
+	(string command, string rest) = Pair(line.Trim(), ' ');
+	rest ??= "";
 	float seconds = 0.1f;
-	switch (words[0])
+	switch (command)
 	{
 		case "click": Engine.Click(rest); break;
-		case "type": Engine.Type(rest.Split(' ', 2)[0], rest.Contains(' ') ? rest.Split(' ', 2)[1] : ""); break;
-		case "key": Engine.Key(rest.Split('+')[0], rest.Contains('+') ? rest.Split('+', 2)[1] : null); break;
+		case "type": (string control, string text) = Pair(rest, ' '); Engine.Type(control, text ?? ""); break;
+		case "key": (string key, string held) = Pair(rest, '+'); Engine.Key(key, held); break;
 		case "wait": seconds = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture); break;
 		case "moves": GUISettingss.moves = int.Parse(rest); break;
 		case "load": Application.LoadLevel(rest); break;
 		case "screen":
-			Screen.width = int.Parse(rest.Split(' ')[0]);
-			Screen.height = int.Parse(rest.Split(' ')[1]);
+			(string width, string height) = Pair(rest, ' ');
+			Screen.width = int.Parse(width);
+			Screen.height = int.Parse(height);
 			break;
 		case "quit": return;
 		case "": continue;
@@ -36,6 +37,12 @@ for (string line; (line = Console.ReadLine()) != null;)
 	}
 	Engine.Run(seconds);
 	Print();
+}
+
+(string, string) Pair(string text, char separator)
+{
+	string[] parts = text.Split(separator, 2);
+	return (parts[0], parts.Length > 1 ? parts[1] : null);
 }
 
 void Print()

@@ -17,7 +17,7 @@ public class Shell : UnityEngine.MonoBehaviour {
 	
 	public static string shell(string filename, string arguments)
 	{
-		Process p = shellp(filename, arguments);
+		using Process p = shellp(filename, arguments);
 		string o = p.StandardOutput.ReadToEnd();       
 		p.WaitForExit();
 		

@@ -303,11 +303,11 @@ public class PlayIntroSound : MonoBehaviour
 		int screenheight = GUISettingss.widthLimit * Screen.height / Screen.width;
 		GUI.skin = skinrest;
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
-		GUI.Label(new Rect((int)(screenwidth /2) - 200, screenheight * 0.1f, 400, 50), messageString);
+		GUI.Label(new Rect(screenwidth /2 - 200, screenheight * 0.1f, 400, 50), messageString);
 		
 		if (publmayorversion != mayorversion && !appstore)
 		{
-			if(GUI.Button(new Rect((int)(screenwidth /2) - 130, screenheight - 80, 260, 60), LanguageManager.GetText("Download New Version")))
+			if(GUI.Button(new Rect(screenwidth /2 - 130, screenheight - 80, 260, 60), LanguageManager.GetText("Download New Version")))
 			{
 				if (Application.platform == RuntimePlatform.OSXPlayer)
 				{

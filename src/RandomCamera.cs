@@ -34,8 +34,6 @@ public class RandomCamera : MonoBehaviour
 			markers[i] = gm.transform;
 		}
 		
-		float length = GetPathLength();
-		
 		_speed = speed / GetPathLength();
 		
 		_target.position = quabetixLogo.position;

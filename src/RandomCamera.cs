@@ -4,8 +4,8 @@ using UnityEngine;
 public class RandomCamera : MonoBehaviour
 {
 	public float speed = 2.0f;
-	private float time1 = 2.0f;
-	private float time2 = 4.0f;
+	private float randomPointsEnd = 2.0f;
+	private float dropTime = 4.0f;
 	public Transform _target;
 	public Transform quabetixLogo;
 	public Transform gameLogo;
@@ -41,7 +41,7 @@ public class RandomCamera : MonoBehaviour
 	
 	void Update()
 	{
-		if (Time.time < time2)
+		if (Time.time < dropTime)
 		{
 			transform.position = iTween.PointOnPath(path, fraction);
 			transform.LookAt(_target);
@@ -87,16 +87,16 @@ public class RandomCamera : MonoBehaviour
 	
 	float GetPathLength()
 	{
-		float temp = 0;
+		float length = 0;
 		for (int i = 1; i < path.Length; i++)
-			temp += Vector3.Distance(path[i-1], path[i]);
+			length += Vector3.Distance(path[i-1], path[i]);
 		
-		return temp;
+		return length;
 	}
 	
 	Vector3 RandomPoint()
 	{
-		if(Time.time < time1)
+		if(Time.time < randomPointsEnd)
 		{
 			float x = Random.Range(-0.5f, 0.5f);
 			float y = Random.Range(-0.3f, 0.3f);

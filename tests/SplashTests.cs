@@ -58,7 +58,7 @@ public class SplashTests
 		Play.Start("full");
 		Engine.Run(0.5f);
 		Vector3 before = Scenes.camera.transform.position;
-		Engine.Frame();
+		Engine.Run(0.1f);
 		Assert.NotEqual(before, Scenes.camera.transform.position);
 		Assert.All(Scenes.camera.quabetix.Cast<Transform>(), piece => Assert.True(piece.GetComponent<Rigidbody>().isKinematic));
 		Engine.Run(3.6f);
